@@ -344,6 +344,7 @@ namespace Kinjite
 		{
 			notepad.saveSettings();
 			alarm.saveSettings();
+			this.Closing -= new System.ComponentModel.CancelEventHandler(this.Kinjite_Closing);
 			Application.Exit();
 		}
 
@@ -390,6 +391,7 @@ namespace Kinjite
 		{
 			notepad.saveSettings();
 			alarm.saveSettings();
+			this.Closing -= new System.ComponentModel.CancelEventHandler(this.Kinjite_Closing);
 			Application.Exit();
 		}
 
