@@ -189,6 +189,7 @@ namespace Kinjite
             // 
             // test
             // 
+            this.test.BackColor = System.Drawing.SystemColors.Control;
             this.test.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.test.Location = new System.Drawing.Point(16, 286);
             this.test.Name = "test";
@@ -244,6 +245,7 @@ namespace Kinjite
             // 
             // selectmp3
             // 
+            this.selectmp3.BackColor = System.Drawing.SystemColors.Control;
             this.selectmp3.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.selectmp3.Location = new System.Drawing.Point(16, 254);
             this.selectmp3.Name = "selectmp3";
@@ -330,6 +332,7 @@ namespace Kinjite
             // 
             // set_button
             // 
+            this.set_button.BackColor = System.Drawing.SystemColors.Control;
             this.set_button.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.set_button.Location = new System.Drawing.Point(422, 219);
             this.set_button.Name = "set_button";
