@@ -44,6 +44,7 @@ namespace Kinjite
         private string mp3Path;
         private FileInfo mp3Directory;
         private string atime;
+        private long lastMinute;
 
         public Alarm()
         {
@@ -451,6 +452,7 @@ namespace Kinjite
                 clock.Text = GetTime();
                 // Invalidate repaints the divider lines each second.
                 Invalidate();
+                long minute = DateTime.Now.Ticks / TimeSpan.TicksPerMinute;
 
                 if (AlarmIsOn)
                 {
@@ -459,14 +461,15 @@ namespace Kinjite
                     {
                         if (amin == DateTime.Now.Minute)
                         {
-                            // The alarm fires only on a tick that falls in second 0, so a matching
-                            // minute triggers it once.
-                            if (DateTime.Now.Second == 0)
+                            // The alarm fires on the first tick in its minute, even one that steps
+                            // over second 0, so a matching minute triggers it once.
+                            if (minute != lastMinute)
                                 playsound(soundtype);
                         }
                     }
 
                 }
+                lastMinute = minute;
             }
 
         }
@@ -474,6 +477,9 @@ namespace Kinjite
         private void setAlarm(bool fromSnooze)
         {
             int redo = 0;
+            // The last accepted time, which rejected text puts back.
+            int oldHour = ahour, oldMin = amin;
+            string oldAmOrPm = aAmOrPm;
 
             try
             {
@@ -528,10 +534,10 @@ namespace Kinjite
                     }
                     if (fromSnooze)
                     {
-                        // Snooze counts from the stored alarm time, not from now, and carries at
-                        // most one hour. For example, 23:50 plus 15 gives 0:05 am.
+                        // Snooze counts from the stored alarm time, not from now, and carries
+                        // whole hours. For example, 23:50 plus 15 gives 0:05 am.
                         amin += snoozeAdd;
-                        if (amin >= 60)
+                        while (amin >= 60)
                         {
                                 ahour++;
                                 amin -= 60;
@@ -568,11 +574,10 @@ namespace Kinjite
                     }
                     else
                     {
-                        // On rejected input, this clears the parsed time and puts back the last
-                        // accepted text.
-                        ahour = 0;
-                        amin = 0;
-                        aAmOrPm = "";
+                        // On rejected input, this puts back the last accepted time and text.
+                        ahour = oldHour;
+                        amin = oldMin;
+                        aAmOrPm = oldAmOrPm;
                         set_alarm.Text = alarmtemp;
                         fromSnooze = false;
 
@@ -584,6 +589,9 @@ namespace Kinjite
                 {
                     Console.WriteLine(ex);
 
+                    ahour = oldHour;
+                    amin = oldMin;
+                    aAmOrPm = oldAmOrPm;
                     set_alarm.Text = alarmtemp;
                 }
             }
@@ -591,6 +599,9 @@ namespace Kinjite
             {
                 Console.WriteLine(ex);
 
+                ahour = oldHour;
+                amin = oldMin;
+                aAmOrPm = oldAmOrPm;
                 set_alarm.Text = alarmtemp;
             }
         

@@ -247,11 +247,14 @@ public class JobTests : IDisposable
 	public void AlarmTimeParseRejectsEachKindOfBadText()
 	{
 		Start("a");
+		Control alarm = Find<Control>("Alarm");
 		SetAlarm("6:15 am");
-		foreach (string bad in new[] { "615 am", "13:15 am", "6:60 am", "6:15", "6:15 xm" })
+		foreach (string bad in new[] { "615 am", "13:15 am", "9:60 am", "9:20", "9:20 xm", "9:2x am" })
 		{
 			Assert.Equal("6:15am", SetAlarm(bad));
 			Assert.Equal("6:15 am", Find<TextBox>("set_alarm").Text);
+			Assert.Equal(6, Field(alarm, "ahour"));
+			Assert.Equal(15, Field(alarm, "amin"));
 		}
 	}
 
@@ -326,6 +329,14 @@ public class JobTests : IDisposable
 	[Fact]
 	public void AlarmStartsTheSoundAtItsMinute()
 	{
+		// The first tick in the alarm minute starts it even when it comes after second 0.
+		while (DateTime.Now.Second == 0 || DateTime.Now.Second > 57)
+			Thread.Sleep(100);
+		StartWith(DateTime.Now.ToString("h:mm tt", CultureInfo.InvariantCulture) + "\nzombie.mp3\n1\nTrue\n5\n", "a");
+		Pump(1100);
+		Assert.Equal(750, Find<ProgressBar>("ProgBar").Maximum);
+		form.Dispose();
+
 		DateTime now = DateTime.Now;
 		DateTime next = now.AddMinutes(now.Second < 58 ? 1 : 2);
 		StartWith(next.ToString("h:mm tt", CultureInfo.InvariantCulture) + "\nzombie.mp3\n1\nTrue\n5\n", "a");
