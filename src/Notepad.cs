@@ -120,7 +120,7 @@ namespace Kinjite
 
 		/// <summary>
 		/// Rebuilds every page and text box from numTabs, so the old boxes and their text are lost.
-		/// Callers clear the tab control first and reload text afterwards. numTabs must be at least
+		/// Callers clear the tab control and dispose its old pages first, and reload text afterwards. numTabs must be at least
 		/// 1, because notes is indexed by the selected index at the end.
 		/// </summary>
 		private void setTabs()
@@ -268,7 +268,10 @@ namespace Kinjite
 			// only if one already exists.
 			saveNotes();
 			numTabs++;
+			System.Collections.ArrayList oldTabs = new System.Collections.ArrayList(this.notetabControl.TabPages);
 			this.notetabControl.Controls.Clear();
+			foreach(TabPage page in oldTabs)
+				page.Dispose();
 			setTabs();
 			loadNotes();
 			this.notetabControl.SelectedIndex = this.numTabs -1;
@@ -298,7 +301,10 @@ namespace Kinjite
 				
 				numTabs--;
 				saveNotes();
+				System.Collections.ArrayList oldTabs = new System.Collections.ArrayList(this.notetabControl.TabPages);
 				this.notetabControl.Controls.Clear();
+				foreach(TabPage page in oldTabs)
+					page.Dispose();
 				setTabs();
 				loadNotes();
 				// Selects the tab before the removed one, or the first tab.
