@@ -19,6 +19,8 @@ namespace Kinjite
 		private static extern bool ShowWindowAsync( IntPtr hWnd , int cmdShow ) ;
 		[DllImport("User32.dll")] 
 		private static extern bool SetForegroundWindow( IntPtr hWnd ) ;
+		[DllImport("User32.dll")] 
+		private static extern IntPtr FindWindow( string className , string windowName ) ;
 
 		public Kinjite()
 		{
@@ -301,13 +303,15 @@ namespace Kinjite
 		}
 
 		/// <summary>
-		/// Restores and raises the other instance's main window. Main then returns without opening
-		/// a form, so this process ends.
+		/// Restores and raises the other instance's main window. A window hidden to the tray has no
+		/// MainWindowHandle, so it is found by its title. Main then returns without opening a form,
+		/// so this process ends.
 		/// </summary>
 		public static void HandleRunningInstance( Process instance )
 		{
-			ShowWindowAsync( instance.MainWindowHandle , WS_SHOWNORMAL ) ;
-			SetForegroundWindow( instance.MainWindowHandle ) ;
+			IntPtr handle = instance.MainWindowHandle != IntPtr.Zero ? instance.MainWindowHandle : FindWindow( null , "Kinjite" ) ;
+			ShowWindowAsync( handle , WS_SHOWNORMAL ) ;
+			SetForegroundWindow( handle ) ;
 		}
 
 
@@ -325,13 +329,14 @@ namespace Kinjite
 		}
 
 		/// <summary>
-		/// Closing is cancelled so the window only minimises and hides to the tray. Each hide saves
-		/// the notes, the tab count and the alarm settings. The Exit menu items do the same saves
-		/// themselves before calling Application.Exit.
+		/// Closing is cancelled so the window only minimises and hides to the tray, except when
+		/// Windows shuts down. Each hide saves the notes, the tab count and the alarm settings. The
+		/// Exit menu items do the same saves themselves before calling Application.Exit.
 		/// </summary>
 		private void Kinjite_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			e.Cancel = true;
+			if (!(e is FormClosingEventArgs) || ((FormClosingEventArgs)e).CloseReason != CloseReason.WindowsShutDown)
+				e.Cancel = true;
 			this.WindowState = FormWindowState.Minimized;
 			Hide();
 			// saveSettings on the notepad also calls saveNotes, so this one call writes every tab
