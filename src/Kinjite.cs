@@ -335,8 +335,9 @@ namespace Kinjite
 		/// </summary>
 		private void Kinjite_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			if (!(e is FormClosingEventArgs) || ((FormClosingEventArgs)e).CloseReason != CloseReason.WindowsShutDown)
-				e.Cancel = true;
+			e.Cancel = true;
+			if (e is FormClosingEventArgs && ((FormClosingEventArgs)e).CloseReason == CloseReason.WindowsShutDown)
+				e.Cancel = false;
 			this.WindowState = FormWindowState.Minimized;
 			Hide();
 			// saveSettings on the notepad also calls saveNotes, so this one call writes every tab

@@ -120,8 +120,8 @@ namespace Kinjite
 
 		/// <summary>
 		/// Rebuilds every page and text box from numTabs, so the old boxes and their text are lost.
-		/// Callers clear the tab control and dispose its old pages first, and reload text afterwards. numTabs must be at least
-		/// 1, because notes is indexed by the selected index at the end.
+		/// Callers clear the tab control and dispose its old pages first, and reload text afterwards.
+		/// numTabs must be at least 1, because notes is indexed by the selected index at the end.
 		/// </summary>
 		private void setTabs()
 		{
