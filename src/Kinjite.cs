@@ -14,7 +14,7 @@ namespace Kinjite
 		/// <summary>
 		/// Passed to ShowWindowAsync as the show command to restore a minimised or hidden window.
 		/// </summary>
-		private const int WS_SHOWNORMAL = 1;
+		private const int SW_SHOWNORMAL = 1;
 		[DllImport("User32.dll")] 
 		private static extern bool ShowWindowAsync( IntPtr hWnd , int cmdShow ) ;
 		[DllImport("User32.dll")] 
@@ -69,12 +69,12 @@ namespace Kinjite
 			this.m_file = new System.Windows.Forms.MenuItem();
 			this.m_f_save = new System.Windows.Forms.MenuItem();
 			this.m_f_exit = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
-			this.menuItem6 = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.m_edit = new System.Windows.Forms.MenuItem();
+			this.m_e_cut = new System.Windows.Forms.MenuItem();
+			this.m_e_copy = new System.Windows.Forms.MenuItem();
+			this.m_e_paste = new System.Windows.Forms.MenuItem();
+			this.m_e_del = new System.Windows.Forms.MenuItem();
+			this.m_tabs = new System.Windows.Forms.MenuItem();
 			this.m_t_newtab = new System.Windows.Forms.MenuItem();
 			this.m_t_closetab = new System.Windows.Forms.MenuItem();
 			this.m_about = new System.Windows.Forms.MenuItem();
@@ -91,8 +91,8 @@ namespace Kinjite
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.m_file,
-																					  this.menuItem2,
-																					  this.menuItem1,
+																					  this.m_edit,
+																					  this.m_tabs,
 																					  this.m_about});
 			// 
 			// m_file
@@ -115,47 +115,47 @@ namespace Kinjite
 			this.m_f_exit.Text = "Exit";
 			this.m_f_exit.Click += new System.EventHandler(this.m_f_exit_Click);
 			// 
-			// menuItem2
+			// m_edit
 			// 
-			this.menuItem2.Index = 1;
-			this.menuItem2.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					   this.menuItem5,
-																					   this.menuItem3,
-																					   this.menuItem4,
-																					   this.menuItem6});
-			this.menuItem2.Text = "Edit";
+			this.m_edit.Index = 1;
+			this.m_edit.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.m_e_cut,
+																					   this.m_e_copy,
+																					   this.m_e_paste,
+																					   this.m_e_del});
+			this.m_edit.Text = "Edit";
 			// 
-			// menuItem5
+			// m_e_cut
 			// 
-			this.menuItem5.Index = 0;
-			this.menuItem5.Text = "Cut";
-			this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
+			this.m_e_cut.Index = 0;
+			this.m_e_cut.Text = "Cut";
+			this.m_e_cut.Click += new System.EventHandler(this.m_e_cut_Click);
 			// 
-			// menuItem3
+			// m_e_copy
 			// 
-			this.menuItem3.Index = 1;
-			this.menuItem3.Text = "Copy";
-			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			this.m_e_copy.Index = 1;
+			this.m_e_copy.Text = "Copy";
+			this.m_e_copy.Click += new System.EventHandler(this.m_e_copy_Click);
 			// 
-			// menuItem4
+			// m_e_paste
 			// 
-			this.menuItem4.Index = 2;
-			this.menuItem4.Text = "Paste";
-			this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
+			this.m_e_paste.Index = 2;
+			this.m_e_paste.Text = "Paste";
+			this.m_e_paste.Click += new System.EventHandler(this.m_e_paste_Click);
 			// 
-			// menuItem6
+			// m_e_del
 			// 
-			this.menuItem6.Index = 3;
-			this.menuItem6.Text = "Delete";
-			this.menuItem6.Click += new System.EventHandler(this.menuItem6_Click);
+			this.m_e_del.Index = 3;
+			this.m_e_del.Text = "Delete";
+			this.m_e_del.Click += new System.EventHandler(this.m_e_del_Click);
 			// 
-			// menuItem1
+			// m_tabs
 			// 
-			this.menuItem1.Index = 2;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.m_tabs.Index = 2;
+			this.m_tabs.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.m_t_newtab,
 																					  this.m_t_closetab});
-			this.menuItem1.Text = "Tabs";
+			this.m_tabs.Text = "Tabs";
 			// 
 			// m_t_newtab
 			// 
@@ -262,16 +262,16 @@ namespace Kinjite
 		private System.Windows.Forms.MenuItem t_exit;
 		private System.Windows.Forms.Button notepad_b;
 		private System.Windows.Forms.Button alarm_b;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem m_tabs;
 		private System.Windows.Forms.MenuItem m_t_newtab;
 		private System.Windows.Forms.MenuItem m_t_closetab;
 		private System.Windows.Forms.MenuItem t_show;
 		private System.Windows.Forms.MenuItem t_hide;
-		private System.Windows.Forms.MenuItem menuItem2;
-		private System.Windows.Forms.MenuItem menuItem5;
-		private System.Windows.Forms.MenuItem menuItem3;
-		private System.Windows.Forms.MenuItem menuItem4;
-		private System.Windows.Forms.MenuItem menuItem6;
+		private System.Windows.Forms.MenuItem m_edit;
+		private System.Windows.Forms.MenuItem m_e_cut;
+		private System.Windows.Forms.MenuItem m_e_copy;
+		private System.Windows.Forms.MenuItem m_e_paste;
+		private System.Windows.Forms.MenuItem m_e_del;
 		private System.ComponentModel.IContainer components;
 
 		[STAThread]
@@ -310,7 +310,7 @@ namespace Kinjite
 		public static void HandleRunningInstance( Process instance )
 		{
 			IntPtr handle = instance.MainWindowHandle != IntPtr.Zero ? instance.MainWindowHandle : FindWindow( null , "Kinjite" ) ;
-			ShowWindowAsync( handle , WS_SHOWNORMAL ) ;
+			ShowWindowAsync( handle , SW_SHOWNORMAL ) ;
 			SetForegroundWindow( handle ) ;
 		}
 
@@ -378,7 +378,7 @@ namespace Kinjite
 		{
 			notepad.Show();
 			alarm.Hide();
-			menuItem1.Visible = true;
+			m_tabs.Visible = true;
 			m_f_save.Visible = true;
 		}
 
@@ -420,22 +420,22 @@ namespace Kinjite
 		/// <summary>
 		/// The Edit menu items forward to the notepad, which acts on the selected tab's text box.
 		/// </summary>
-		private void menuItem3_Click(object sender, System.EventArgs e)
+		private void m_e_copy_Click(object sender, System.EventArgs e)
 		{
 			notepad.m_copy_Click(sender,e);
 		}
 
-		private void menuItem4_Click(object sender, System.EventArgs e)
+		private void m_e_paste_Click(object sender, System.EventArgs e)
 		{
 			notepad.m_paste_Click(sender,e);
 		}
 
-		private void menuItem5_Click(object sender, System.EventArgs e)
+		private void m_e_cut_Click(object sender, System.EventArgs e)
 		{
 			notepad.m_cut_Click(sender,e);
 		}
 
-		private void menuItem6_Click(object sender, System.EventArgs e)
+		private void m_e_del_Click(object sender, System.EventArgs e)
 		{
 			notepad.m_del_Click(sender,e);
 		}

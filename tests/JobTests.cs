@@ -174,14 +174,14 @@ public class JobTests : IDisposable
 		Find<TabControl>("notetabControl").SelectedIndex = 1;
 		RichTextBox box = Find<RichTextBox>("notes2");
 		box.Select(0, 5);
-		Click("menuItem3");
+		Click("m_e_copy");
 		box.Select(5, 6);
-		Click("menuItem6");
+		Click("m_e_del");
 		Assert.Equal("hello", box.Text);
 		Assert.Equal("hello", Clipboard.GetText());
 
 		box.Select(0, 5);
-		Click("menuItem5");
+		Click("m_e_cut");
 		Assert.Equal("", box.Text);
 		box.ContextMenu.MenuItems[2].PerformClick();
 		Assert.Equal("hello", box.Text);
