@@ -421,7 +421,7 @@ namespace Kinjite
 
         public void saveSettings()
         {
-            StreamWriter file = new StreamWriter(notepad.path1 + "alarm.dat"); 
+            StreamWriter file = new StreamWriter(notepad.dataPath + "alarm.dat"); 
             // This saves the raw text box, not the parsed time. bool is written as "True" or
             // "False", which Boolean.Parse reads back.
             file.WriteLine(set_alarm.Text.ToString());
@@ -684,10 +684,10 @@ namespace Kinjite
                 switch (soundtype)
                 {
                     case 1:
-                        mplayer.Open(notepad.path1 + "beep.wav");
+                        mplayer.Open(notepad.dataPath + "beep.wav");
                         break;
                     case 2:
-                        mplayer.Open(notepad.path1 + "zombie.mp3");
+                        mplayer.Open(notepad.dataPath + "zombie.mp3");
                         break;
                     case 3:
                         mplayer.Open(mp3Path);

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 namespace Kinjite
 {
 	/// <summary>
-	/// Tab i (zero-based) is stored in path1 + "notetabs" + i + ".rtf". The tab count is the first
+	/// Tab i (zero-based) is stored in dataPath + "notetabs" + i + ".rtf". The tab count is the first
 	/// line of note.dat.
 	/// </summary>
 	public class Notepad : System.Windows.Forms.UserControl
@@ -17,7 +17,7 @@ namespace Kinjite
 
 		private System.Windows.Forms.ContextMenu textMenu;
 		private int numTabs;
-		public string path1;
+		public string dataPath;
 		private System.Windows.Forms.TabControl notetabControl;
 		private System.Windows.Forms.ContextMenu noteMenu;
 		private System.Windows.Forms.MenuItem m_newtab;
@@ -42,7 +42,7 @@ namespace Kinjite
 
 			// The full directory of note.dat, with a trailing backslash. For a working directory
 			// of C:\Apps this is "C:\Apps\".
-			path1 = Path.GetDirectoryName(Path.GetFullPath("note.dat")) + "\\";
+			dataPath = Path.GetDirectoryName(Path.GetFullPath("note.dat")) + "\\";
 			
 			setTabs();
 
@@ -218,9 +218,9 @@ namespace Kinjite
 			for(int i = 0; i < numTabs; i++)
 			{
 				// A missing file leaves that tab empty. The next save creates it.
-				if(File.Exists(path1 + "notetabs" + i + ".rtf"))
+				if(File.Exists(dataPath + "notetabs" + i + ".rtf"))
 				{
-				StreamReader textIn = new StreamReader(path1 + "notetabs" + i + ".rtf");
+				StreamReader textIn = new StreamReader(dataPath + "notetabs" + i + ".rtf");
 				string instring = textIn.ReadToEnd();
 				// Text, not Rtf, is read and written, so the .rtf files hold plain text.
 				notes[i].Text = instring;
@@ -236,7 +236,7 @@ namespace Kinjite
 		{
 			for(int i = 0; i < numTabs; i++)
 			{
-				StreamWriter textOut = new StreamWriter(path1 + "notetabs" + i + ".rtf");
+				StreamWriter textOut = new StreamWriter(dataPath + "notetabs" + i + ".rtf");
 				textOut.Write(notes[i].Text.ToString());
 				textOut.Close();
 			}
@@ -256,7 +256,7 @@ namespace Kinjite
 		public void saveSettings()
 		{
 			saveNotes();
-			StreamWriter settingsOut = new StreamWriter(path1 + "note.dat");
+			StreamWriter settingsOut = new StreamWriter(dataPath + "note.dat");
 			numTabs = this.notetabControl.TabCount;
 			settingsOut.WriteLine(numTabs.ToString());
 			settingsOut.Close();
@@ -279,7 +279,7 @@ namespace Kinjite
 
 		public void delTab()
 		{
-			int S = this.notetabControl.SelectedIndex;
+			int selected = this.notetabControl.SelectedIndex;
 			
 			// The last remaining tab is never closed, which keeps numTabs at 1 or more.
 			if(numTabs > 1)
@@ -287,7 +287,7 @@ namespace Kinjite
 				// Shifting the boxes after the selected one down makes saveNotes write the
 				// remaining texts to files 0 to n-2. For example, closing tab 1 of 3 moves tab 2's
 				// text into notetabs1.rtf and deletes notetabs2.rtf.
-				File.Delete(path1 + "notetabs" + (numTabs - 1) + ".rtf");
+				File.Delete(dataPath + "notetabs" + (numTabs - 1) + ".rtf");
 
 				for(int i = 0; i < numTabs-1; i++)
 				{
@@ -308,9 +308,9 @@ namespace Kinjite
 				setTabs();
 				loadNotes();
 				// Selects the tab before the removed one, or the first tab.
-				if(S > 0)
+				if(selected > 0)
 				{
-					this.notetabControl.SelectedIndex = S-1;
+					this.notetabControl.SelectedIndex = selected-1;
 				}else
 				{	
 					this.notetabControl.SelectedIndex = 0;
