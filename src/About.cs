@@ -26,7 +26,7 @@ namespace Kinjite
 			//
 			InitializeComponent();
 
-			version_lab.Text = "Version " + Assembly.GetExecutingAssembly().GetName().Version.ToString();
+			version_lab.Text = "Version " + Assembly.GetExecutingAssembly().GetName().Version;
 		}
 
 		/// <summary>

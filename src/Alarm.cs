@@ -424,7 +424,7 @@ namespace Kinjite
             StreamWriter file = new StreamWriter(notepad.dataPath + "alarm.dat"); 
             // This saves the raw text box, not the parsed time. bool is written as "True" or
             // "False", which Boolean.Parse reads back.
-            file.WriteLine(set_alarm.Text.ToString());
+            file.WriteLine(set_alarm.Text);
             file.WriteLine(mp3Path);
             file.WriteLine(soundtype);
             file.WriteLine(AlarmIsOn);
@@ -714,7 +714,7 @@ namespace Kinjite
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
 
-               mp3label.Text = openFileDialog1.FileName.ToString();
+               mp3label.Text = openFileDialog1.FileName;
                // The chosen path is stored, but the sound option is left as it is.
                mp3Path = mp3label.Text;
                

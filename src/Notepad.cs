@@ -237,7 +237,7 @@ namespace Kinjite
 			for(int i = 0; i < numTabs; i++)
 			{
 				StreamWriter textOut = new StreamWriter(dataPath + "notetabs" + i + ".rtf");
-				textOut.Write(notes[i].Text.ToString());
+				textOut.Write(notes[i].Text);
 				textOut.Close();
 			}
 		}
